@@ -49,15 +49,12 @@ namespace KBpTipbeWCF
             return string.Join("\n", items);
         }
 
-        List<string> Proveedor(string nombre)
+        static List<string> Proveedor(string nombre)
         {
-            lock (Proveedores)
-            {
-                List<string> registros;
-                if (!Proveedores.TryGetValue(nombre, out registros))
-                    throw new FaultException("No existe el proveedor " + nombre);
-                return registros;
-            }
+            List<string> registros;
+            if (!Proveedores.TryGetValue(nombre, out registros))
+                throw new FaultException("No existe el proveedor " + nombre);
+            return registros;
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
@@ -85,9 +82,9 @@ namespace KBpTipbeWCF
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
             Recibir("AS_GetRecords", ProviderName);
-            List<string> registros = Proveedor(ProviderName);
             lock (Proveedores)
             {
+                List<string> registros = Proveedor(ProviderName);
                 string[] leidos = registros.Take(Count == -1 ? registros.Count : Count).ToArray();
                 RecsOut = leidos.Length;
                 return Lineas(leidos);
@@ -120,9 +117,8 @@ namespace KBpTipbeWCF
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
             Recibir("AS_RowRequest", ProviderName);
-            List<string> registros = Proveedor(ProviderName);
             lock (Proveedores)
-                return registros.FirstOrDefault(r => r.StartsWith(Row.ToString()));
+                return Proveedor(ProviderName).FirstOrDefault(r => r.StartsWith(Row.ToString()));
         }
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
