@@ -8,7 +8,7 @@ namespace KBpTipbeBD
     public interface IKBpTipbe
     {
         #region KBpTipbe_Ini
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         #endregion
 
