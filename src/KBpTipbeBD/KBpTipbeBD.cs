@@ -97,7 +97,7 @@ namespace KBpTipbeBD
             else
             {
                 arr = new object[1];
-                arr[0] = (object)Params;
+                arr[0] = Params;
             }
             object result;
             try
@@ -417,8 +417,7 @@ namespace KBpTipbeBD
             try
             {
                 object[] pm_arr = (object[])pDataIN;
-                int result = com.GenerarRMT(pm_arr);
-                return result;
+                return com.GenerarRMT(pm_arr);
             }
             catch (System.ServiceModel.FaultException ex)
             {
